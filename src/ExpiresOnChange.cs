@@ -36,7 +36,7 @@ namespace Alert_Product_Expires_Onchange
                         // Subtracting the bias shifts the UTC value into the user's local time. A
                         // bias of -330 adds 330 minutes, so 20:00 UTC becomes 01:30 the next day.
                         ExpireDate = ExpireDate.Value.AddMinutes(-Timebias);
-                        GetExpireDate(ExpireDate, trace);
+                        GetExpireDate(ExpireDate, trace, Timebias);
                     }
 
                 }
@@ -44,13 +44,13 @@ namespace Alert_Product_Expires_Onchange
             }
 
         }
-        public static void GetExpireDate(DateTime? ExpireDate, ITracingService trace)
+        public static void GetExpireDate(DateTime? ExpireDate, ITracingService trace, int Timebias)
 
         {
             trace.Trace(DateTime.Now + ExpireDate.ToString());
-            var datetime = System.DateTime.Now;
+            var datetime = System.DateTime.UtcNow.AddMinutes(-Timebias);
             trace.Trace(ExpireDate.ToString() + datetime.ToString());
-            // The value is compared against midnight of the server's current date. Any time on
+            // The value is compared against midnight of the user's current date. Any time on
             // today's date therefore passes, and null never throws.
             if (ExpireDate != null && ExpireDate < datetime.Date)
             {

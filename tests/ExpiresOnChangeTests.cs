@@ -12,7 +12,7 @@ namespace Alert_Product_Expires_Onchange.Tests
         {
             foreach (var message in new[] { "Create", "Update" })
             {
-                var e = Assert.Throws<InvalidPluginExecutionException>(() => Program.Save(message, "mtcalt_alert", 0, DateTime.Today.AddDays(-1)));
+                var e = Assert.Throws<InvalidPluginExecutionException>(() => Program.Save(message, "mtcalt_alert", 0, DateTime.UtcNow.Date.AddDays(-1)));
                 Assert.Equal("You need to select today or Future date only", e.Message);
             }
         }
@@ -20,21 +20,25 @@ namespace Alert_Product_Expires_Onchange.Tests
         [Fact]
         public void TodayAtMidnightAndALaterDaySave()
         {
-            Program.Save("Create", "mtcalt_alert", 0, DateTime.Today);
-            Program.Save("Update", "mtcalt_alert", 0, DateTime.Today.AddDays(1));
+            Program.Save("Create", "mtcalt_alert", 0, DateTime.UtcNow.Date);
+            Program.Save("Update", "mtcalt_alert", 0, DateTime.UtcNow.Date.AddDays(1));
         }
 
         [Fact]
         public void TimezoneBiasShiftsTheExpiryIntoTheUsersLocalTime()
         {
-            Program.Save("Create", "mtcalt_alert", -330, DateTime.Today.AddHours(-3));
-            Assert.Throws<InvalidPluginExecutionException>(() => Program.Save("Create", "mtcalt_alert", 0, DateTime.Today.AddHours(-3)));
+            // The UTC instant at which the user's own day begins; at any hour, either the
+            // UTC-12 user's today or the UTC+14 user's yesterday falls on another server date.
+            Func<int, DateTime> userMidnight = bias => DateTime.UtcNow.AddMinutes(-bias).Date.AddMinutes(bias);
+            Program.Save("Create", "mtcalt_alert", -840, userMidnight(-840));
+            Program.Save("Create", "mtcalt_alert", 720, userMidnight(720));
+            Assert.Throws<InvalidPluginExecutionException>(() => Program.Save("Create", "mtcalt_alert", -840, userMidnight(-840).AddMinutes(-1)));
         }
 
         [Fact]
         public void OtherEntityUpdatesAndAlertsWithoutExpirySave()
         {
-            Program.Save("Update", "account", 0, DateTime.Today.AddDays(-1));
+            Program.Save("Update", "account", 0, DateTime.UtcNow.Date.AddDays(-1));
             Program.Save("Update", "mtcalt_alert", 0, null);
         }
     }
