@@ -36,7 +36,7 @@ namespace Alert_Product_Expires_Onchange
                         // Subtracting the bias shifts the UTC value into the user's local time. A
                         // bias of -330 adds 330 minutes, so 20:00 UTC becomes 01:30 the next day.
                         ExpireDate = ExpireDate.Value.AddMinutes(-Timebias);
-                        GetExpireDate(ExpireDate, trace, Timebias);
+                        ValidateExpireDate(ExpireDate, trace, Timebias);
                     }
 
                 }
@@ -44,7 +44,7 @@ namespace Alert_Product_Expires_Onchange
             }
 
         }
-        public static void GetExpireDate(DateTime? ExpireDate, ITracingService trace, int Timebias)
+        public static void ValidateExpireDate(DateTime? ExpireDate, ITracingService trace, int Timebias)
 
         {
             trace.Trace(DateTime.Now + ExpireDate.ToString());
