@@ -18,7 +18,7 @@ namespace Alert_Product_Expires_Onchange
             ITracingService trace = (ITracingService)serviceprovider.GetService(typeof(ITracingService));
             // Message names are compared after lowercasing. The entity-name check binds only to
             // the update branch, so a create on any entity also passes.
-            if (context.MessageName.ToLower() == HelperClass.CREATE || (context.MessageName.ToLower() == HelperClass.UPDATE && context.PrimaryEntityName == AlertsAttributes.ENTITYNAME))
+            if (context.MessageName.ToLower() == MessageNames.CREATE || (context.MessageName.ToLower() == MessageNames.UPDATE && context.PrimaryEntityName == AlertsAttributes.ENTITYNAME))
             {
 
                 if (context.InputParameters.Contains("Target") && context.InputParameters["Target"] is Entity)

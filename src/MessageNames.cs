@@ -1,6 +1,6 @@
 namespace Alert_Product_Expires_Onchange
 {
-    class HelperClass
+    class MessageNames
     {
         /// <summary>
         /// Lowercase is required because the plugin lowercases MessageName before comparing.
