@@ -48,11 +48,11 @@ namespace Alert_Product_Expires_Onchange
 
         {
             trace.Trace(DateTime.Now + ExpireDate.ToString());
-            var datetime = System.DateTime.UtcNow.AddMinutes(-Timebias);
-            trace.Trace(ExpireDate.ToString() + datetime.ToString());
+            var userNow = DateTime.UtcNow.AddMinutes(-Timebias);
+            trace.Trace(ExpireDate.ToString() + userNow.ToString());
             // The value is compared against midnight of the user's current date. Any time on
             // today's date therefore passes, and null never throws.
-            if (ExpireDate != null && ExpireDate < datetime.Date)
+            if (ExpireDate != null && ExpireDate < userNow.Date)
             {
                 // Throwing this exception cancels the save and shows the message to the user.
                 throw new InvalidPluginExecutionException("You need to select today or Future date only");
